@@ -19,7 +19,7 @@ public class TextFader : MonoBehaviour {
 	void FixedUpdate () {
         // Snaps to the target once within two steps of it, so a fade from 1 to 0 at speed 100 ends
         // after about 98 ticks.
-        if (Mathf.Abs(sr.color.a - tAlpha) > tStep*2)
+        if (Mathf.Abs(sr.color.a - tAlpha) > Mathf.Abs(tStep)*2)
         {
             sr.color += new Color(0f, 0f, 0f, tStep);
         }
