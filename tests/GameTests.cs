@@ -244,8 +244,10 @@ public class GameTests : IDisposable {
 		Click("Hint");
 		Engine.Run(0.3f);
 		Assert.Equal("Explosion1", meteor.GetComponent<Animator>().state);
-		game.levelsInfo.GetLevel(1).spaceman = 100;
+		game.levelsInfo.GetLevel(1).spaceman = 0;
 		game.StartGame(1);
+		Engine.Run(0.7f);
+		game.levelsInfo.GetLevel(1).spaceman = 100;
 		Engine.Run(3.5f);
 		Assert.True(Active("tutorial") && game.isPaused && !Active("hand"));
 		Assert.Equal("Don't shot in spaceman!", game.tutorial.hintText.text);
