@@ -176,7 +176,13 @@ public class GameTests : IDisposable {
 
 	[Fact]
 	public void Job6_WinOpensDialogWithStarsUnlocksNextAndKeepsItAfterRestart() {
-		WinLevel1();
+		NoHints();
+		game.levelsInfo.GetLevel(0).interval = 9;
+		Click("Play");
+		Click("1");
+		Tap(Falling().transform.position);
+		Assert.False(game.endDialog.gameObject.activeSelf);
+		Engine.Run(1);
 		Assert.True(game.endDialog.gameObject.activeSelf && game.endDialog.nextBtn.activeSelf && game.endDialog.shareBtn.activeSelf);
 		Assert.Equal("stars3", game.endDialog.starsImg.sprite.name);
 		Assert.Equal(1, Logged("[sound] victory"));
