@@ -39,7 +39,9 @@ public static class Scene {
 		Btn ("Menu", pause, () => game.GoMenu ());
 
 		GameObject fader = new GameObject ("fader");
-		fader.AddComponent<SpriteRenderer> ().sprite = Art ("fader", 6, 10);
+		SpriteRenderer faderSprite = fader.AddComponent<SpriteRenderer> ();
+		faderSprite.sprite = Art ("fader", 7, 10);
+		faderSprite.color = new Color (1, 1, 1, 0);
 		fader.AddComponent<FaderController> ();
 
 		GameObject camera = new GameObject ("Main Camera");
@@ -108,7 +110,7 @@ public static class Scene {
 		endDialog.star2Sprite = levelsList.star2Sprite;
 		endDialog.star3Sprite = levelsList.star3Sprite;
 
-		GameObject hint = Ui ("tutorial", canvas);
+		GameObject hint = Ui ("tutorial", ui);
 		TutorialController tutorial = hint.AddComponent<TutorialController> ();
 		tutorial.game = game;
 		tutorial.hand = Img ("hand", hint, Art ("hand")).GetComponent<RectTransform> ();

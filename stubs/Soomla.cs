@@ -67,7 +67,10 @@ namespace Soomla.Store {
 	}
 
 	public static class StoreEvents {
+		// Never raised here: nothing is ever bought.
+#pragma warning disable CS0067
 		public static event Action<PurchasableVirtualItem, string> OnItemPurchased;
+#pragma warning restore CS0067
 		public static event Action OnSoomlaStoreInitialized;
 
 		internal static void Initialized() {
