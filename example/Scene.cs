@@ -253,6 +253,7 @@ public static class Scene {
 	/// </summary>
 	public static string Show () {
 		List<string> panels = new List<string> (), texts = new List<string> (), sprites = new List<string> (), images = new List<string> (), icons = new List<string> (), buttons = new List<string> ();
+		GameObject[] panelObjects = {game.menu, game.levels, game.ui, game.pause, game.endDialog.gameObject, game.tutorial.gameObject};
 		foreach (GameObject go in Active ()) {
 			Text text = go.GetComponent<Text> ();
 			SpriteRenderer sr = go.GetComponent<SpriteRenderer> ();
@@ -260,7 +261,7 @@ public static class Scene {
 			Animator animator = go.GetComponent<Animator> ();
 			Button button = go.GetComponent<Button> ();
 			bool inIcon = go.transform.parent != null && go.transform.parent.parent == game.levelsList.content.transform;
-			if (new GameObject[] {game.menu, game.levels, game.ui, game.pause, game.endDialog.gameObject, game.tutorial.gameObject}.Contains (go)) {
+			if (panelObjects.Contains (go)) {
 				panels.Add (go.name);
 			}
 			if (text != null && text.enabled && text.text != "" && !inIcon) {

@@ -85,9 +85,10 @@ public class Spawner : MonoBehaviour {
 			LevelItemController item = child.GetComponent<LevelItemController> ();
 			if (wide ? item.CheckPositionWide (pos) : item.CheckPosition (pos)) {
 				pos.z = child.position.z;
-				if (nearest == null || (child.position - pos).magnitude < distance) {
+				float d = (child.position - pos).magnitude;
+				if (nearest == null || d < distance) {
 					nearest = item;
-					distance = (child.position - pos).magnitude;
+					distance = d;
 				}
 			}
 		}
