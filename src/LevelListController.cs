@@ -39,7 +39,7 @@ public class LevelListController : MonoBehaviour {
 		content.GetComponent<RectTransform>().sizeDelta = new Vector2(scr_width, full_height - height);
 		content.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 		content.GetComponent<RectTransform>().offsetMax = new Vector3 (0.0f, full_height - height);
-		content.GetComponent<RectTransform>().offsetMin = new Vector3 (0.0f, 0.0f - 0);
+		content.GetComponent<RectTransform>().offsetMin = new Vector3 (0.0f, 0.0f);
 		
 		float hOffset = 0;
 		float hCount = 0;

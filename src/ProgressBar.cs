@@ -66,7 +66,7 @@ public class ProgressBar : MonoBehaviour {
         {
             // Marker sits at p times the fill width, so p 0.5 on a 200-wide bar places it at x
             // 100.
-            icon.GetComponent<RectTransform>().anchoredPosition = new Vector2(p * w*1.0f, 0f);
+            icon.GetComponent<RectTransform>().anchoredPosition = new Vector2(p * w, 0f);
         }
     }
 }

@@ -49,7 +49,7 @@ public class TextFader : MonoBehaviour {
         sr.color = new Color(1f, 1f, 1f, from);
         tAlpha = to;
         // Step is signed, so fading out goes downward; a speed of zero divides by zero.
-        tStep = (to - from) / (speed *1f);
+        tStep = (to - from) / speed;
         gameObject.SetActive(true);
     }
 }
