@@ -78,8 +78,8 @@ public class AdmobAdvertisments : MonoBehaviour {
 			return;			
 		}
 		// Shows on call counts 4, 7, 10 and so on, every third call after the fifth.
-		int rnd=(adCnt-4)%ADCNT;
-		if(adCnt==4 || (adCnt>4 &&  rnd==0) ){
+		int phase=(adCnt-4)%ADCNT;
+		if(adCnt==4 || (adCnt>4 &&  phase==0) ){
 			// Any positive time gives the same fixed 0.5 second delay.
 			if(time>0)
 				StartCoroutine(WaitAndShowAd(0.5f));

@@ -461,7 +461,7 @@ public class GameController : MonoBehaviour {
 		clearLevel();
 	}
 
-	private void GenerateItem(GameObject tpl, Vector3 items) {
+	private void GenerateItem(GameObject tpl, Vector3 pos) {
 		GameObject item = Instantiate(tpl);
 		AddToScene (item);
 	}

@@ -65,9 +65,9 @@ public class LevelListController : MonoBehaviour {
 				lev_item.GetComponent<Image>().sprite = openedSprite;
 				lev_item.transform.GetChild (0).GetComponent<Image>().enabled = true;
 				
-				int curLev = game.openedLevelStatus(i);
+				int stars = game.openedLevelStatus(i);
 				
-				switch (curLev) {
+				switch (stars) {
 				case 1: 
 					lev_item.transform.GetChild (0).GetComponent<Image>().sprite =	star1Sprite;	
 					break;

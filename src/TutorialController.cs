@@ -26,9 +26,9 @@ public class TutorialController : MonoBehaviour {
             // Meteor position is kept so that dismissing the hint fires a shot at it; zero marks
             // no pending shot.
             pos = meteor.position;
-            Vector3 boardPos = Camera.main.WorldToScreenPoint(meteor.position);
+            Vector3 screenPos = Camera.main.WorldToScreenPoint(meteor.position);
             
-            hand.anchoredPosition = new Vector2(boardPos.x, boardPos.y);
+            hand.anchoredPosition = new Vector2(screenPos.x, screenPos.y);
         }
     }
 
