@@ -28,7 +28,7 @@ public class LevelItemController : MonoBehaviour {
 	private Vector3 step;
 	private float speed;
 	private float angle_speed; 
-	private int isLanded;
+	private int state;
 	
 	private void Start () {
 		sr = gameObject.GetComponent<SpriteRenderer> ();
@@ -84,13 +84,13 @@ public class LevelItemController : MonoBehaviour {
 		
 		this.gameObject.SetActive (true);
 		
-		isLanded = 0;
+		state = 0;
 		SetAimed (false);
 	}
 	
 	public bool IsVisible() {
-		// isLanded: 0 falling, 1 sinking into the planet, 2 landed, 3 shot down.
-		return (isLanded == 3?false:true);
+		// state: 0 falling, 1 sinking into the planet, 2 landed, 3 shot down.
+		return (state == 3?false:true);
 	}
 	
 	public void SetAimed(bool isAimed) {
@@ -119,14 +119,14 @@ public class LevelItemController : MonoBehaviour {
 					transform.eulerAngles += new Vector3 (0.0f, 0.0f, angle_speed);
 				}
 				
-				if (isLanded == 1) {
+				if (state == 1) {
 					// Shrinks toward zero as it sinks from from.y to to.y.
 					transform.localScale = Vector3.one * (1.0f - (transform.position.y - from.y) / (to.y - from.y));
 				}
 			} else {
 				
-				if (isLanded == 0) {
-					isLanded = 1;
+				if (state == 0) {
+					state = 1;
 					transform.position = to;
 					
 					from = transform.position;
@@ -135,8 +135,8 @@ public class LevelItemController : MonoBehaviour {
 					// The sinking phase runs five times faster per step than the fall.
 					step = (to - from) * speed / (0.001f * (SCREEN_HEIGHT/Time.fixedDeltaTime)) * 5;
 				} else {
-					if (isLanded == 1) {
-						isLanded = 2;
+					if (state == 1) {
+						state = 2;
 						switch (type) {
 						case 0:
 							GetComponent<Animator> ().Play ("FinExplosion");
@@ -156,7 +156,7 @@ public class LevelItemController : MonoBehaviour {
 	}
 	
 	public void Hide () {
-		if (isLanded == 2) {
+		if (state == 2) {
 			// Only a meteor that reached the planet costs a life when hidden.
 			controller.LostLive ();
 		}
@@ -174,7 +174,7 @@ public class LevelItemController : MonoBehaviour {
 			// Shooting an astronaut costs a life.
 			controller.LostLive();
 		}
-		isLanded = 3;
+		state = 3;
 	}
 	
 	private void setSize() {
