@@ -210,7 +210,7 @@ public class LevelItemController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Same test with twice the radius, and without a separate aimed check order change.
+	/// Same test with twice the radius.
 	/// </summary>
 	public bool CheckPositionWide (Vector3 pos) {
 		if (!isActive) {
