@@ -58,7 +58,7 @@ public class AdmobAdvertisments : MonoBehaviour {
 			interstitial = new InterstitialAd(interId);// Load an interstitial ad
 			requestInterstitial = new AdRequest.Builder().AddTestDevice (AdRequest.TestDeviceSimulator).AddTestDevice("TEST_DEVICE_ID_1").AddTestDevice("TEST_DEVICE_ID_2").Build();
 			interstitial.LoadAd(requestInterstitial);
-			// Reloads after every close so the next Show can find an ad ready.
+			// A shown interstitial is used up, so every close requests a new one for the next Show.
 			interstitial.AdClosed += HandleAdClosed;
 		}
 
@@ -67,7 +67,7 @@ public class AdmobAdvertisments : MonoBehaviour {
 	public void HandleAdClosed (object sender, EventArgs args)
 	{
 		if(isEnabled)
-			interstitial.LoadAd(requestInterstitial);
+			RequestInterstitial();
 	}
 
 

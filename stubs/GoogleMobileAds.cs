@@ -1,5 +1,6 @@
 // Stand-in for Google Mobile Ads (namespace GoogleMobileAds.Api), an ad service: no ads are
-// fetched; requests and shows are logged, and a shown interstitial is closed at once.
+// fetched; requests and shows are logged, and a shown interstitial is closed at once and is
+// used up.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -51,6 +52,7 @@ namespace GoogleMobileAds.Api {
 	public class InterstitialAd {
 		private string adUnitId;
 		private bool loaded;
+		private bool shown;
 		public event EventHandler<EventArgs> AdClosed;
 
 		public InterstitialAd(string adUnitId) {
@@ -59,7 +61,8 @@ namespace GoogleMobileAds.Api {
 
 		public void LoadAd(AdRequest request) {
 			Debug.Log("[ads] interstitial " + adUnitId + " requested");
-			loaded = true;
+			// One-time use, as in the real library: once shown it loads no other ad.
+			loaded = !shown;
 		}
 
 		public bool IsLoaded() {
@@ -72,6 +75,7 @@ namespace GoogleMobileAds.Api {
 		public void Show() {
 			Debug.Log("[ads] interstitial " + adUnitId + " shown");
 			loaded = false;
+			shown = true;
 			AdClosed?.Invoke(this, EventArgs.Empty);
 		}
 	}
