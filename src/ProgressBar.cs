@@ -36,12 +36,12 @@ public class ProgressBar : MonoBehaviour {
             if(icons.Length > 0 && iconId >= 0 && iconId < icons.Length)
             {
                 icon.sprite = icons[iconId];
-                gameObject.SetActive(true);
+                icon.gameObject.SetActive(true);
             }
             else
             {
                 icon.sprite = null;
-                gameObject.SetActive(false);
+                icon.gameObject.SetActive(false);
             }
         }
     }

@@ -130,8 +130,11 @@ public class GameTests : IDisposable {
 	[Fact]
 	public void Job4_LevelFadesInShowsDifficultyFillsProgressLaunchesItemsAndTapExplodesOne() {
 		NoHints();
+		game.progress.icons = new Sprite[0];
 		Click("Play");
 		Click("1");
+		// With no icon to set only the icon hides, not the bar.
+		Assert.True(Active("progress") && !Active("progress_icon"));
 		Text speed = game.speedText.GetComponent<Text>();
 		Assert.True(Active("fader") && speed.enabled && speed.text == "Difficulty 2%");
 		Engine.Run(0.6f);
